@@ -3,7 +3,6 @@ using UnityEngine;
 [System.Serializable]
 public class MuteSound : MonoBehaviour
 {
-	public MuteSound() {}
 	// Use this for initialization
 	public void Start ()
 	{

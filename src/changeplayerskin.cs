@@ -6,7 +6,6 @@ public class changeplayerskin : MonoBehaviour
 	public Material mat1;
 	public Material mat2;
     public int once;
-	public changeplayerskin() {}
 	// Update is called once per frame
 	public void Update ()
 	{
